@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Connections;
-using Agilent.TMDeveloper.ComponentModel.SafeNavigator;
 using System.Resources;
 using Agilent.TMFramework.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;

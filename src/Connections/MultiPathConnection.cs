@@ -13,7 +13,7 @@ namespace Agilent.TMComponents.Connections
 	[ConnectionDesignerData("End1,End2")]
     [DesignerSerializer(typeof(MultiPathConnection.MultiPathConnectionSerializer), typeof(Agilent.TMDeveloper.ComponentModel.Connections.ConnectionSerializer))]
     [Agilent.TMDeveloper.ComponentModel.Explorable]
-    public class MultiPathConnection : MultiPathBaseConnection, ISimpleChanneledConnection
+    public class MultiPathConnection : MultiPathBaseConnection, IMultiPathConnection
 	{
 		/// <summary>
 		/// Constructs a MultiPathConnection objects adding the object to the specified IContainer

@@ -23,7 +23,7 @@ namespace Agilent.TMComponents.Connections
         typeof(ConnectionSerializer))]
     [Description("Connection Module RfMultiChannelConnection")]
     [Explorable]
-    public class RfMultiPathConnection : MultiPathConnection, IRfChanneledConnection, IRfMultiPathConnection
+    public class RfMultiPathConnection : MultiPathConnection, IRfMultiPathConnection
     {
         #region private fields
     

@@ -10,7 +10,6 @@ namespace Agilent.TMComponents.Connections
 	using Agilent.TMDeveloper.ComponentModel;
 	using Agilent.TMDeveloper.ComponentModel.Connections;
 	using Agilent.TMDeveloper.ComponentModel.Exceptions;
-	using Agilent.TmUtilities;
 
 	using Agilent.TMFramework.ComponentModel;
 	using Agilent.TMComponents.Standard.Properties;

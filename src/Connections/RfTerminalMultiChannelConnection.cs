@@ -11,7 +11,6 @@ namespace Agilent.TMComponents.Connections
 	using Agilent.TMDeveloper.ComponentModel;
 	using Agilent.TMDeveloper.ComponentModel.Connections;
 	using Agilent.TMFramework.ComponentModel;
-	using Agilent.TmUtilities;
 	using Agilent.TMDeveloper.ComponentModel.Exceptions;
 	using Agilent.TMComponents.Standard.Properties;
 

@@ -6,7 +6,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Resources;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Connections;
-using Agilent.TMDeveloper.ComponentModel.SafeNavigator;
 using Agilent.TMDeveloper.ComponentModel.Exceptions;
 using Agilent.TMFramework;
 using Agilent.TMFramework.ComponentModel;
@@ -22,7 +21,7 @@ namespace Agilent.TMComponents.Connections
 	[Explorable]
     [DesignerSerializer(typeof(RfTerminalMultiPathConnectionSerializer), typeof(ConnectionSerializer))]
     [Description("Description for RfTerminalMutliPathConnection")]
-	public class RfTerminalMultiPathConnection : MultiPathBaseConnection, IRfTerminalChanneledConnection, IRfTerminalMultiPathConnection
+	public class RfTerminalMultiPathConnection : MultiPathBaseConnection, IRfTerminalMultiPathConnection
 	{
 		#region class RfTerminalMultiPathConnectionSerializer
 		/// <summary>
@@ -258,7 +257,7 @@ namespace Agilent.TMComponents.Connections
             // lookup works on one fixed list.
             System.String[] assetArray = new string[path.Assets.Length];
             path.Assets.CopyTo(assetArray, 0);
-            ArrayList assets = new ArrayList(this.GetAssetDescriptors(this.AssetDescriptorService, typeof(IRfConnectionAsset), assetArray));
+            ArrayList assets = new ArrayList(ConnectionUtilities.GetAssetDescriptors(this, this.AssetDescriptorService, typeof(IRfConnectionAsset), assetArray));
             return (IRfConnectionAsset[])assets.ToArray(typeof(IRfConnectionAsset));
         }
 
@@ -274,7 +273,7 @@ namespace Agilent.TMComponents.Connections
             if (path.TerminatorAsset == null || path.TerminatorAsset == string.Empty)
                 return null;
 
-            return (IRfTerminationAsset)this.GetAssetDescriptor(this.AssetDescriptorService, typeof(IRfTerminationAsset), path.TerminatorAsset);
+            return (IRfTerminationAsset)ConnectionUtilities.GetAssetDescriptor(this, this.AssetDescriptorService, typeof(IRfTerminationAsset), path.TerminatorAsset);
         }
 
         /// <summary>

@@ -6,12 +6,8 @@ using System.ComponentModel.Design;
 using Agilent.TMFramework;
 using Agilent.TMDeveloper.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel.Limits;
-using Agilent.TMDeveloper.ComponentModel.Properties;
 using Agilent.TMFramework.ComponentModel;
-using Agilent.TM.Diagnostics;
-using Agilent.TMFramework.DiagnosticsService;
 using Agilent.TMFramework.MeasurementServices;
-using Agilent.TMFramework.Measurement;
 using Agilent.TMFramework.ComponentModel.Serialization;
 
 using Agilent.TMComponents.Standard.Properties;

@@ -4,7 +4,6 @@ using System.Collections;
 
 using Agilent.TMFramework.ComponentModel;
 using Agilent.TMDeveloper.ComponentModel;
-using Agilent.TMDeveloper.Reporting;
 using Agilent.TMDeveloper.ComponentModel.Limits;
 
 namespace Agilent.TMComponents.Limits
