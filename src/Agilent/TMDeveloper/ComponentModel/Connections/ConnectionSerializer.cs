@@ -203,7 +203,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
 
     /// <summary>
     /// Serializer of paths: a ConnectionPath element with the path's properties as attributes, its
-    /// ends under PathEnds, an Element child for each asset along it and its Prompt.
+    /// ends (its PathEnd properties, by name) under PathEnds, an Element child for each asset along it and its Prompt.
     /// </summary>
     public class PathConnectionSerializer : ConnectionSerializer
     {
@@ -217,12 +217,15 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
             XmlNode node = CreateElement(manager, "ConnectionPath");
             SerializeProperties(manager, path);
             XmlNode endsNode = node.AppendChild(node.OwnerDocument.CreateElement("PathEnds"));
-            PathEndCollection ends = path.Ends;
-            foreach (string endName in ends)
+            foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(path))
             {
-                XmlNode endNode = (XmlNode)SerializeObject(manager, ends[endName]);
-                AddAttribute(manager, endNode, "Name", endName, null);
-                endsNode.AppendChild(endNode);
+                // Only the ends the path holds itself; an end its module holds is written by the module.
+                if (property.PropertyType == typeof(PathEnd))
+                {
+                    XmlNode endNode = (XmlNode)SerializeObject(manager, property.GetValue(path));
+                    AddAttribute(manager, endNode, "Name", property.Name, null);
+                    endsNode.AppendChild(endNode);
+                }
             }
             foreach (string asset in path.Elements)
             {
