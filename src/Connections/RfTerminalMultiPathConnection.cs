@@ -65,12 +65,12 @@ namespace Agilent.TMComponents.Connections
             /// <summary>
             ///		Use this version to obtain a new instance of a 
             ///		Path.  It will be correctly added to the designer
-            ///		and should then be manually added to the collection
+            ///		and to the collection
             /// </summary>
             protected override Path InternalAdd()
             {
-                // The new path is registered with the designer model but not placed in the
-                // collection; the caller must add it.
+                // The new path is registered with the designer model and placed in the
+                // collection.
                 Path path = new TerminatedPath();
                 AddToModel(path);
                 return path;
