@@ -72,6 +72,7 @@ namespace Agilent.TMComponents.Connections
         protected void SetPathCollection(PathCollection paths)
         {
             m_Paths = paths;
+            paths.SetModule(this);
         }
 
         /// <summary>

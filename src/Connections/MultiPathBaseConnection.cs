@@ -308,6 +308,7 @@ namespace Agilent.TMComponents.Connections
             // Private setter on Paths means derived classes can replace the collection only
             // through this method.
             this.Paths = paths;
+            paths.SetModule(this);
         }
 
 

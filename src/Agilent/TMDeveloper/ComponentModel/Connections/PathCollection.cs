@@ -8,7 +8,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
     /// </summary>
     public abstract class PathCollection : CollectionBase
     {
-        private readonly ConnectionModule m_module;
+        private ConnectionModule m_module;
 
         protected PathCollection(ConnectionModule module)
         {
@@ -71,7 +71,19 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
         }
 
         /// <summary>
-        /// Makes a collection of the same type holding a clone of each path.
+        /// Makes the collection and its paths belong to the module.
+        /// </summary>
+        internal void SetModule(ConnectionModule module)
+        {
+            m_module = module;
+            foreach (Path path in InnerList)
+            {
+                path.Module = module;
+            }
+        }
+
+        /// <summary>
+        /// Makes a collection of the same type holding a clone of each path, for a module to take over.
         /// </summary>
         public PathCollection Clone()
         {
