@@ -229,12 +229,10 @@ namespace Agilent.TMComponents.Connections
                         // duplicate paths created by the constructor or Initialize.
                         Path mPath = null;
                         //Identify if path already exists
-                        if (pathNode.Attributes["Name"].Value != null)
+                        if (pathNode.Attributes["Name"] != null)
                         {
                             // Spaces are removed from the stored name before lookup, matching the
-                            // space-free form Connect uses for identifiers. A missing Name
-                            // attribute makes the indexer return null and this line throws, which
-                            // lands in the catch below.
+                            // space-free form Connect uses for identifiers.
                             mPath = (connection as MultiPathBaseConnection).Paths.FindPath(pathNode.Attributes["Name"].Value.Replace(" ", ""));
                         }
                         if (mPath == null)

@@ -78,7 +78,10 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
         {
             if (CheckToSerialize(manager, component, property, serializeHidden))
             {
-                AddAttribute(manager, GetNode(), attributeName, property.Converter.ConvertToInvariantString(property.GetValue(component)), null);
+                object value = property.GetValue(component);
+                // Booleans are written the XML way, which the asset reader's XmlConvert takes.
+                AddAttribute(manager, GetNode(), attributeName,
+                    value is bool ? XmlConvert.ToString((bool)value) : property.Converter.ConvertToInvariantString(value), null);
             }
         }
 

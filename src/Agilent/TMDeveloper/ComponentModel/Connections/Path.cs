@@ -25,6 +25,7 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
         /// <summary>
         /// The name of the path.
         /// </summary>
+        [DefaultValue("")]
         [Description("The name of the Path")]
         public string Name { get; set; }
 

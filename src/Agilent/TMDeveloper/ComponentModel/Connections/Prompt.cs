@@ -20,7 +20,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
         }
 
         /// <summary>
-        /// Writes a prompt as the Prompt elements of its owner, and reads it from them.
+        /// Writes a prompt as the Prompt elements of its owner, and reads it from them; no Prompt
+        /// element reads as an empty prompt.
         /// </summary>
         internal class PromptSerializer : ConnectionSerializer
         {
@@ -34,12 +35,15 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
             public override object Deserialize(IDesignerSerializationManager manager, object xml)
             {
                 XmlNode[] nodes = xml as XmlNode[];
-                if (nodes == null || nodes.Length == 0)
+                if (nodes == null)
                 {
                     return null;
                 }
                 Prompt prompt = new Prompt();
-                DeserializeObjectByContent(manager, prompt, nodes[0]);
+                if (nodes.Length > 0)
+                {
+                    DeserializeObjectByContent(manager, prompt, nodes[0]);
+                }
                 return prompt;
             }
         }
