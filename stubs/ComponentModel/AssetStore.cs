@@ -7,18 +7,19 @@ using Agilent.TMDeveloper.ComponentModel.Connections;
 namespace Agilent.TMFramework.ComponentModel
 {
     /// <summary>
-    /// Asset descriptors by name. The type a caller asks for is left to the caller to check.
+    /// Asset descriptors by name; where a type is asked for, a descriptor of the asset of that
+    /// type comes first, and any other of the asset after it, for the caller to check.
     /// </summary>
     public class AssetStore : IAssetDescriptorService
     {
-        private readonly Dictionary<string, AssetDescriptor> m_descriptors = new Dictionary<string, AssetDescriptor>();
+        private readonly List<AssetDescriptor> m_descriptors = new List<AssetDescriptor>();
 
         /// <summary>
-        /// Adds a descriptor under its asset name.
+        /// Adds a descriptor of the asset it names.
         /// </summary>
         public void Add(AssetDescriptor descriptor)
         {
-            m_descriptors.Add(descriptor.AssetName, descriptor);
+            m_descriptors.Add(descriptor);
         }
 
         public object GetAssetDescriptor(object requestor, string assetName, Type assetType)
@@ -28,8 +29,9 @@ namespace Agilent.TMFramework.ComponentModel
 
         public object GetAssetDescriptor(object requestor, string assetName, Type assetType, bool throwIfMissing)
         {
-            AssetDescriptor descriptor;
-            if (!m_descriptors.TryGetValue(assetName, out descriptor) && throwIfMissing)
+            AssetDescriptor descriptor = m_descriptors.Find(d => d.AssetName == assetName && (assetType == null || assetType.IsInstanceOfType(d)))
+                ?? m_descriptors.Find(d => d.AssetName == assetName);
+            if (descriptor == null && throwIfMissing)
             {
                 throw new KeyNotFoundException(assetName);
             }
