@@ -203,6 +203,10 @@ namespace Agilent.TMComponents.Standard.Tests
             Assert.Equal(Outcome.Pass, record["Outcome"].Value);
             AssertAttributes(record["Spec"], ("Units", "V"));
             AssertAttributes(record["UsedExpandedUncertainty"], ("CoverageFactor", "2"), ("DegreesOfFreedom", "12"));
+
+            // Published again, the record carries the label once.
+            limit.PublishResults();
+            Assert.Equal("Gain limit", Assert.IsType<LabelAttribute>(Assert.Single(host.Results.Published[1].Attributes)).Label);
         }
 
         [Theory]

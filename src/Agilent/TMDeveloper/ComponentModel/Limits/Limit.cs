@@ -98,10 +98,11 @@ namespace Agilent.TMDeveloper.ComponentModel.Limits
 
         /// <summary>
         /// Publishes the result and its judgement; the record still open for the limit is
-        /// published with the decoration attributes.
+        /// published with the decoration attributes added for this publish.
         /// </summary>
         public void PublishResults()
         {
+            m_decorationAttribute.Clear();
             UserPublishResults();
             ResultsService.Publish(this, m_decorationAttribute.ToArray());
         }
