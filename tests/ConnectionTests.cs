@@ -249,6 +249,11 @@ namespace Agilent.TMComponents.Standard.Tests
             Assert.Equal(double.PositiveInfinity, loss.DegreesOfFreedom);
             Assert.Equal(Db(CascadeS11), connection.GetReturnLoss(In, F), 9);
             Assert.Equal(Db(CascadeS22), connection.GetReturnLoss(Out, F), 9);
+
+            // A third asset adds its own junction (C2's output 0.1, C1's input 0.1: a 36th of the first), not one
+            // scaled by the junctions before it.
+            module.Path.Elements.Add("C1");
+            Assert.Equal(0.648 * Math.Sqrt(0.0006 + junctionVariance * 37 / 36), connection.GetInsertionLoss(F).Uncertainty, 12);
         }
 
         [Fact]
@@ -513,6 +518,11 @@ namespace Agilent.TMComponents.Standard.Tests
                 Assert.IsType(paths[i].GetType(), copies[i]);
                 Assert.Equal(paths[i].Name, copies[i].Name);
                 Assert.Equal(paths[i].Elements, copies[i].Elements);
+                foreach (string end in paths[i].Ends.Keys)
+                {
+                    Assert.Equal(paths[i].Ends[end].Asset, copies[i].Ends[end].Asset);
+                    Assert.NotSame(paths[i].Ends[end], copies[i].Ends[end]);
+                }
                 if (multiPath != null)
                 {
                     Assert.Equal("Path" + i, ((MultiPathBaseConnection.MultiPathPath)copies[i]).Identifier);

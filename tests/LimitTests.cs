@@ -237,9 +237,11 @@ namespace Agilent.TMComponents.Standard.Tests
         public static IEnumerable<object[]> ArrayLimits()
         {
             double[] steps = { 0.0, 1.0, 2.0 };
-            yield return new object[] { new EqualityLimit { Value = steps }, "CompareValue", steps };
-            yield return new object[] { new SingleSidedLimit { Limit = steps }, "Limit", steps };
-            yield return new object[] { new TwoSidedLimit { LowerLimit = steps, UpperLimit = new[] { 5.0, 5.0, 5.0 } }, "LowerLimit", steps };
+            // The nominal value is only reported: a row past its end reports none.
+            double[] nominal = { 7.0, 8.0 };
+            yield return new object[] { new EqualityLimit { Value = steps, NominalValue = nominal }, "CompareValue", steps };
+            yield return new object[] { new SingleSidedLimit { Limit = steps, NominalValue = nominal }, "Limit", steps };
+            yield return new object[] { new TwoSidedLimit { LowerLimit = steps, UpperLimit = new[] { 5.0, 5.0, 5.0 }, NominalValue = nominal }, "LowerLimit", steps };
         }
 
         [Theory]
@@ -263,6 +265,7 @@ namespace Agilent.TMComponents.Standard.Tests
                 Assert.Equal("Trace", row["ReportingName"].Value);
                 Assert.Equal(results[i], row["Result"].Value);
                 Assert.Equal(limitValues[i], row[limitName].Value);
+                Assert.Equal(i < 2 ? 7.0 + i : null, row["NominalValue"].Value);
                 Assert.Equal(outcome, row["Outcome"].Value);
             }
         }

@@ -41,8 +41,8 @@ namespace Agilent.TMComponents.Connections
             // product of the stages, the same as summing their dB losses.
             double coeffVal = 1.0;
             double coeffVariance = 0.0;
-            // Starts at 1 as a running product; each adjacent pair multiplies into it, so the term
-            // for junction k includes every earlier junction's factors.
+            // The mismatch term of one junction at a time; each junction's term is taken on its own
+            // and added in quadrature below.
             double reflCoeffProductVariance = 1.0;
 
                 Estimate insertionLoss;
@@ -74,7 +74,7 @@ namespace Agilent.TMComponents.Connections
                             gammaL2 = TmMath.ConvertReturnLossDbToReflectionCoefficient(rfConnectionAssets[i + 1].GetReturnLoss(IRfConnectionPortType.InputPort, frequency));
                             // Under the equal-probability model each junction adds |Γ1|·|Γ2|/√2;
                             // for example 0.1 × 0.1 / 1.414 ≈ 0.00707.
-                            reflCoeffProductVariance *= (Math.Abs(gammaL1) * Math.Abs(gammaL2) / Math.Sqrt(2));
+                            reflCoeffProductVariance = (Math.Abs(gammaL1) * Math.Abs(gammaL2) / Math.Sqrt(2));
                             // unitNum is 1, so this division leaves the value unchanged.
                             dbValDouble = reflCoeffProductVariance / unitNum;
                             reflCoeffUnc = reflCoeffUnc + Math.Pow(dbValDouble, 2);
@@ -89,7 +89,7 @@ namespace Agilent.TMComponents.Connections
                             gammaL2 = TmMath.ConvertReturnLossDbToReflectionCoefficient(rfConnectionAssets[i + 1].GetReturnLoss(IRfConnectionPortType.InputPort, frequency));
                             // The known-probability model scales each junction by √2 instead; for
                             // example √2 × 0.1 × 0.1 ≈ 0.01414.
-                            reflCoeffProductVariance *= (Math.Sqrt(2) * Math.Abs(gammaL1) * Math.Abs(gammaL2));
+                            reflCoeffProductVariance = (Math.Sqrt(2) * Math.Abs(gammaL1) * Math.Abs(gammaL2));
                             dbValDouble = reflCoeffProductVariance / unitNum;
                             reflCoeffUnc = reflCoeffUnc + Math.Pow(dbValDouble, 2);
                         }

@@ -161,8 +161,8 @@ namespace Agilent.TMComponents.Connections
         /// <returns>A new Multi-Channel Connection Object</returns>
         public override ConnectionModule Clone()
         {
-            // The base CopyTo replaces the new module's path collection with a clone of this one;
-            // End2 is not copied by the code shown here.
+            // The base CopyTo replaces the new module's path collection with a clone of this one
+            // and gives the copy a clone of End2.
             return this.CopyTo(new MultiChannelConnection());
         }
 
@@ -230,9 +230,8 @@ namespace Agilent.TMComponents.Connections
                 :
                 base(name, prompt)
             {
-                // This constructor stores end as given, so a null passed here stays null until the
-                // End1 setter replaces it.
-                this.m_End1 = end;
+                // The End1 setter replaces a null end with a fresh PathEnd.
+                this.End1 = end;
             }
 
             /// <summary>
@@ -276,9 +275,8 @@ namespace Agilent.TMComponents.Connections
                 Path cPath = base.CopyTo(path) as Path;
                 if (cPath != null)
                 {
-                    // The reference is shared, not copied, so the source and the copy point at the
-                    // same End1 object.
-                    cPath.End1 = this.End1;
+                    // End1 is cloned, so the source and the copy do not share one End1 object.
+                    cPath.End1 = this.End1.Clone();
                 }
                 return cPath;
             }

@@ -174,14 +174,14 @@ namespace Agilent.TMComponents.Connections
             }
 
             /// <summary>
-            /// This overload stores the given ends as passed, including null, unlike the End1 and
-            /// End2 setters, which replace null with a new PathEnd.
+            /// This overload stores the given ends through the End1 and End2 setters, which replace
+            /// null with a new PathEnd.
             /// </summary>
             public Path(string name, PathEnd end1, PathEnd end2, Prompt prompt)
                 : base(name, prompt)
             {
-                this.m_End1 = end1;
-                this.m_End2 = end2;
+                this.End1 = end1;
+                this.End2 = end2;
             }
 
 
@@ -239,10 +239,9 @@ namespace Agilent.TMComponents.Connections
             {
                 Path result = base.CopyTo(path) as Path;
 
-                // The ends are assigned without cloning, so the copy and the original share the
-                // same PathEnd objects and an edit to one end shows in both paths.
-                result.End1 = this.End1;
-                result.End2 = this.End2;
+                // The ends are cloned, so the copy and the original do not share PathEnd objects.
+                result.End1 = this.End1.Clone();
+                result.End2 = this.End2.Clone();
 
                 return result;
             }

@@ -169,14 +169,14 @@ namespace Agilent.TMComponents.Connections
             }
 
             /// <summary>
-            /// This overload stores the given ends as passed, including null, without the
-            /// replacement that the setters perform.
+            /// This overload stores the given ends through the setters, which replace null with a
+            /// new PathEnd.
             /// </summary>
             public SimplePath(string name, PathEnd end1, PathEnd end2, Prompt prompt)
                 : base(name, prompt)
             {
-                m_End1 = end1;
-                m_End2 = end2;
+                End1 = end1;
+                End2 = end2;
             }
 
 
@@ -239,8 +239,7 @@ namespace Agilent.TMComponents.Connections
             {
                 SimplePath result = base.CopyTo(path) as SimplePath;
 
-                // Unlike MultiPathConnection.Path, the ends are cloned here, so the copy and the
-                // original do not share PathEnd objects.
+                // The ends are cloned, so the copy and the original do not share PathEnd objects.
                 result.End1 = this.End1.Clone();
                 result.End2 = this.End2.Clone();
 

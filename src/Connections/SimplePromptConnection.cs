@@ -36,13 +36,21 @@ namespace Agilent.TMComponents.Connections
 		#endregion
 
 		/// <summary>
+		///		Gives the connection the path of a SimpleConnection, which holds its prompt
+		/// </summary>
+		protected override void Initialize()
+		{
+			SetPath(new SimpleConnection.SimplePath());
+		}
+
+		/// <summary>
 		///		Duplicates a deep copy of connection module
 		/// </summary>
 		/// <returns>	a deep copy</returns>
 		public override ConnectionModule Clone()
 		{
-			// Returns a new SimpleConnection. None of this instance's settings are copied.
-			return new SimpleConnection();
+			// Copies the settings and the path, with its prompt, to a new SimpleConnection.
+			return CopyTo(new SimpleConnection());
 		}
 	}
 }

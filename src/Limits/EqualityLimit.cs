@@ -80,7 +80,7 @@ namespace Agilent.TMComponents.Limits
 			if (m_result is Array)
 			{
 				// Array values are read in step with the results, one per row. Scalar values are
-				// reused for every row.
+				// reused for every row. A row past the end of a shorter nominal array reports none.
 				IEnumerator cmpEnu = null;
 				if (m_value is Array)
 					cmpEnu = (m_value as Array).GetEnumerator();
@@ -109,8 +109,7 @@ namespace Agilent.TMComponents.Limits
 					object expVal = null;
 					if (expEnu != null)
 					{
-						expEnu.MoveNext();
-						expVal = expEnu.Current;
+						expVal = expEnu.MoveNext() ? expEnu.Current : null;
 					}
 					else
 						expVal = m_nominalValue;
@@ -243,6 +242,7 @@ namespace Agilent.TMComponents.Limits
 			// ComparisonType.
 			m_value = 0;
 			m_result = 0;
+			m_nominalValue = null;
 			this.m_equalityComparison = EqualityComparisonType.Equal;
 			
 			base.InitializeProperties ();

@@ -125,7 +125,8 @@ namespace Agilent.TMComponents.Limits
                 }
                 IEnumerator nominalValueEum = null;
                 // The nominal value follows the same rule as the limit: an array is read in step
-                // with the results, and a scalar is repeated on every row.
+                // with the results, and a scalar is repeated on every row. It is only reported, so
+                // a row past the end of a shorter array reports none.
                 if (m_nominalValue is Array)
                 {
                     nominalValueEum = (m_nominalValue as Array).GetEnumerator();
@@ -159,8 +160,7 @@ namespace Agilent.TMComponents.Limits
                     }
                     if (nominalValueEum != null)
                     {
-                        nominalValueEum.MoveNext();
-                        nominalValue = nominalValueEum.Current;
+                        nominalValue = nominalValueEum.MoveNext() ? nominalValueEum.Current : null;
                     }
                     else
                     {
@@ -304,6 +304,7 @@ namespace Agilent.TMComponents.Limits
             // not leak into the next check.
             m_limit = 0.0;
             m_result = 0.0;
+            m_nominalValue = null;
             m_singleSidedComparison = SingleSidedComparisonType.GreaterThanLessThanOrEqual;
 
             base.InitializeProperties();

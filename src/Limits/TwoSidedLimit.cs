@@ -139,7 +139,8 @@ namespace Agilent.TMComponents.Limits
         {
             // An array result is published as one row per element. An array limit or nominal value
             // is stepped through alongside the result, while a scalar one is repeated on every
-            // row.
+            // row. The nominal value is only reported, so a row past the end of a shorter nominal
+            // array reports none.
             if (m_result is Array)
             {
                 IEnumerator lowerEnumerator = null;
@@ -196,8 +197,7 @@ namespace Agilent.TMComponents.Limits
                     object nominalValue = null;
                     if (nominalValueEnumerator != null)
                     {
-                        nominalValueEnumerator.MoveNext();
-                        nominalValue = nominalValueEnumerator.Current;
+                        nominalValue = nominalValueEnumerator.MoveNext() ? nominalValueEnumerator.Current : null;
                     }
                     else
                     {
@@ -401,6 +401,7 @@ namespace Agilent.TMComponents.Limits
             LowerLimit = 0.0;
             UpperLimit = 0.0;
             Result = 0.0;
+            NominalValue = null;
             m_twoSidedComparison = TwoSidedComparisonType.LessThan;
 
             base.InitializeProperties();

@@ -64,7 +64,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
         public abstract Path[] GetPaths();
 
         /// <summary>
-        /// Copies the public read/write properties of the module classes, paths aside, to the module.
+        /// Copies the public read/write properties of the module classes, paths aside, to the module;
+        /// a path end is copied as a clone of its own.
         /// </summary>
         /// <param name="connectionModule">The module to copy to.</param>
         /// <returns>The module copied to.</returns>
@@ -75,7 +76,8 @@ namespace Agilent.TMDeveloper.ComponentModel.Connections
                 if (typeof(ConnectionModule).IsAssignableFrom(property.DeclaringType) && property.GetGetMethod() != null
                     && property.GetSetMethod() != null && !typeof(Path).IsAssignableFrom(property.PropertyType))
                 {
-                    property.SetValue(connectionModule, property.GetValue(this));
+                    object value = property.GetValue(this);
+                    property.SetValue(connectionModule, value is PathEnd ? ((PathEnd)value).Clone() : value);
                 }
             }
             return connectionModule;
