@@ -285,17 +285,14 @@ namespace Agilent.TMComponents.Limits
                 m_lowerLimit = double.NaN;
                 return;
             }
-            double workLowerOffset;
             if (ApplyGuardband)
             {
-                double tempGuardband = (double) m_lowerGuardband;
-                workLowerOffset = (double) m_lowerSpec + tempGuardband;
+                m_lowerLimit = m_lowerSpec + m_lowerGuardband;
             }
             else
             {
-                workLowerOffset = (double) m_lowerSpec;
+                m_lowerLimit = m_lowerSpec;
             }
-            m_lowerLimit = (double) workLowerOffset;
         }
 
         private void ComputeUpperLimit()
@@ -305,17 +302,14 @@ namespace Agilent.TMComponents.Limits
                 m_upperLimit = double.NaN;
                 return;
             }
-            double workUpperOffset;
             if (ApplyGuardband)
             {
-                double tempGuardband = (double) m_upperGuardband;
-                workUpperOffset = (double) m_upperSpec - tempGuardband;
+                m_upperLimit = m_upperSpec - m_upperGuardband;
             }
             else
             {
-                workUpperOffset = (double) m_upperSpec;
+                m_upperLimit = m_upperSpec;
             }
-            m_upperLimit = (double) workUpperOffset;
         }
 
         private void CompareResult()
