@@ -356,27 +356,27 @@ namespace Agilent.TMComponents.Limits
         protected Outcome DoTwoSidedUncertaintyComparison(TwoSidedComparisonType minMaxComparison, 
             double result, double min, double max, double uncertainty)
         {
-            // The lower guard is added to form resultUpper and the upper guard to form
-            // resultLower, so each bound depends on the sign of the value that its guard method
+            // The lower guard is added to form resultMin and the upper guard to form
+            // resultMax, so each bound depends on the sign of the value that its guard method
             // returns.
-            double resultUpper = GetResultValue(result) + GetLowerResultMeasurementGuard(result, uncertainty);
-            double resultLower = GetResultValue(result) + GetUpperResultMeasurementGuard(result, uncertainty);
+            double resultMin = GetResultValue(result) + GetLowerResultMeasurementGuard(result, uncertainty);
+            double resultMax = GetResultValue(result) + GetUpperResultMeasurementGuard(result, uncertainty);
             double resultRaw = GetResultValue(result);
 
             // A non-finite bound, such as one produced by a zero result in a ratio conversion,
             // only writes a trace warning. The comparison still runs, and every test against NaN
             // is false.
-            if (double.IsNegativeInfinity(resultUpper) || double.IsPositiveInfinity(resultUpper) || double.IsNaN(resultUpper))
+            if (double.IsNegativeInfinity(resultMin) || double.IsPositiveInfinity(resultMin) || double.IsNaN(resultMin))
             {
                 Trace.WriteLineIf(TmTraceSwitch.TestSwitch.TraceVerbose, new TmTraceEntry(this,
                     TmTraceSwitch.TestSwitch, TmTraceLevel.Warning,
-                    "Computed Result Min Value {0} from {1} may not work properly", resultUpper, result), "Limit");
+                    "Computed Result Min Value {0} from {1} may not work properly", resultMin, result), "Limit");
             }
-            if (double.IsNegativeInfinity(resultLower) || double.IsPositiveInfinity(resultLower) || double.IsNaN(resultLower))
+            if (double.IsNegativeInfinity(resultMax) || double.IsPositiveInfinity(resultMax) || double.IsNaN(resultMax))
             {
                 Trace.WriteLineIf(TmTraceSwitch.TestSwitch.TraceVerbose, new TmTraceEntry(this,
                     TmTraceSwitch.TestSwitch, TmTraceLevel.Warning,
-                    "Computed Result Max Value {0} from {1} may not work properly", resultLower, result), "Limit");
+                    "Computed Result Max Value {0} from {1} may not work properly", resultMax, result), "Limit");
             }
             if (double.IsNegativeInfinity(resultRaw) || double.IsPositiveInfinity(resultRaw) || double.IsNaN(resultRaw))
             {
@@ -392,16 +392,16 @@ namespace Agilent.TMComponents.Limits
             {
                 // Range without both end values
                 case TwoSidedComparisonType.GreaterThanAndLessThan:
-                    if (min < resultUpper && resultLower < max)
+                    if (min < resultMin && resultMax < max)
                     {
                         return Outcome.Pass;
                     }
-                    if (resultLower <= min || max < resultUpper)
+                    if (resultMax <= min || max < resultMin)
                     {
                         return Outcome.Fail;
                     }
-                    if ((resultUpper < min && min < resultRaw && resultLower < max) ||
-                        (max < resultLower && resultRaw < max && min < resultUpper) ||
+                    if ((resultMin < min && min < resultRaw && resultMax < max) ||
+                        (max < resultMax && resultRaw < max && min < resultMin) ||
                         (min < resultRaw && resultRaw < max))
                     {
                         return Outcome.ProbablyPass;
@@ -412,16 +412,16 @@ namespace Agilent.TMComponents.Limits
                     }
                 // Range with both end values
                 case TwoSidedComparisonType.GreaterThanEqualAndLessThanEqual:
-                    if (min <= resultUpper && resultLower <= max)
+                    if (min <= resultMin && resultMax <= max)
                     {
                         return Outcome.Pass;
                     }
-                    if (resultLower <= min || max <= resultUpper)
+                    if (resultMax <= min || max <= resultMin)
                     {
                         return Outcome.Fail;
                     }
-                    if ((resultUpper <= min && min <= resultRaw && resultLower <= max) ||
-                        (max <= resultLower && resultRaw <= max && min <= resultUpper) ||
+                    if ((resultMin <= min && min <= resultRaw && resultMax <= max) ||
+                        (max <= resultMax && resultRaw <= max && min <= resultMin) ||
                         (min <= resultRaw && resultRaw <= max))
                     {
                         return Outcome.ProbablyPass;
@@ -432,16 +432,16 @@ namespace Agilent.TMComponents.Limits
                     }
                 // Range with the upper end value only
                 case TwoSidedComparisonType.GreaterThanAndLessThanEqual:
-                    if (min < resultUpper && resultLower <= max)
+                    if (min < resultMin && resultMax <= max)
                     {
                         return Outcome.Pass;
                     }
-                    if (resultLower < min || max <= resultUpper)
+                    if (resultMax < min || max <= resultMin)
                     {
                         return Outcome.Fail;
                     }
-                    if ((resultUpper < min && min < resultRaw && resultLower <= max) ||
-                        (max <= resultLower && resultRaw <= max && min < resultUpper) ||
+                    if ((resultMin < min && min < resultRaw && resultMax <= max) ||
+                        (max <= resultMax && resultRaw <= max && min < resultMin) ||
                         (min < resultRaw && resultRaw <= max))
                     {
                         return Outcome.ProbablyPass;
@@ -452,16 +452,16 @@ namespace Agilent.TMComponents.Limits
                     }
                 // Range with the lower end value only
                 case TwoSidedComparisonType.GreaterThanEqualAndLessThan:
-                    if (min <= resultUpper && resultLower < max)
+                    if (min <= resultMin && resultMax < max)
                     {
                         return  Outcome.Pass;
                     }
-                    if (resultLower <= min || max < resultUpper)
+                    if (resultMax <= min || max < resultMin)
                     {
                         return Outcome.Fail;
                     }
-                    if ((resultUpper <= min && min <= resultRaw && resultLower < max) ||
-                        (max < resultLower && resultRaw < max && min <= resultUpper) ||
+                    if ((resultMin <= min && min <= resultRaw && resultMax < max) ||
+                        (max < resultMax && resultRaw < max && min <= resultMin) ||
                         (min <= resultRaw && resultRaw < max))
                     {
                         return Outcome.ProbablyPass;
@@ -474,7 +474,7 @@ namespace Agilent.TMComponents.Limits
                 default:
                     // Unlisted comparison types use inclusive ends and return only Pass or Fail,
                     // never a probable outcome.
-                    if (min <= resultUpper && resultLower <= max) return Outcome.Pass;
+                    if (min <= resultMin && resultMax <= max) return Outcome.Pass;
                     return Outcome.Fail;
             }
         }
