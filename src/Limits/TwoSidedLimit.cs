@@ -161,11 +161,11 @@ namespace Agilent.TMComponents.Limits
 
                 // Rows are numbered from one, so a three-element result publishes rows named "1",
                 // "2" and "3".
-                int value = 0;
+                int rowNumber = 0;
                 foreach (object resultToCompare in (m_result as Array))
                 {
-                    value++;
-                    ResultsService.Open(this, value.ToString(), "Row", null);
+                    rowNumber++;
+                    ResultsService.Open(this, rowNumber.ToString(), "Row", null);
 
                     // Unbox the lower limit.
                     object lowerLimit = null;
@@ -341,7 +341,7 @@ namespace Agilent.TMComponents.Limits
             Array toCompare = m_result as Array;
             // The outcome starts at NotRun and each element's outcome is folded in with
             // Accumulate. An empty result array therefore leaves the outcome at NotRun.
-            Outcome done = Outcome.NotRun;
+            Outcome outcome = Outcome.NotRun;
             IEnumerator lowerEnumerator = (m_lowerLimit as Array).GetEnumerator();
             IEnumerator upperEnumerator = (m_upperLimit as Array).GetEnumerator();
 
@@ -358,9 +358,9 @@ namespace Agilent.TMComponents.Limits
                 Outcome result = DoTwoSidedComparison(m_twoSidedComparison,
                     resultToCompare, lowerLimit, upperLimit);
 
-                done = done.Accumulate(result);            
+                outcome = outcome.Accumulate(result);            
             }            
-            SetOutcome(done);
+            SetOutcome(outcome);
         }
 
         /// <summary>
