@@ -177,14 +177,10 @@ namespace Agilent.TMComponents.Limits
             {
                 // The coverage factor, degrees of freedom and impedance are attached to every
                 // uncertainty value, so that the values can be reproduced.
-                var attribute0 =
-                    new NameValuePairAttribute("CoverageFactor", CoverageFactor.ToString());
-                var attribute1 = new NameValuePairAttribute("DegreesOfFreedom", degreesOfFreedom.ToString());
-                var attribute2 = new NameValuePairAttribute("Load", Impedance.ToString());
                 var attributes = new Attribute[3];
-                attributes[0] = attribute0;
-                attributes[1] = attribute1;
-                attributes[2] = attribute2;
+                attributes[0] = new NameValuePairAttribute("CoverageFactor", CoverageFactor.ToString());
+                attributes[1] = new NameValuePairAttribute("DegreesOfFreedom", degreesOfFreedom.ToString());
+                attributes[2] = new NameValuePairAttribute("Load", Impedance.ToString());
 
                 // The "Used" values come from the configured uncertainty that drives the
                 // comparison, and the "Measured" values come from the Estimate.
