@@ -183,29 +183,29 @@ namespace Agilent.TMComponents.Limits
 		{
 			// Outcomes are accumulated starting from NotRun, so an empty result array leaves the
 			// outcome NotRun.
-			Outcome tempOutcome = Outcome.NotRun;
+			Outcome currentOutcome = Outcome.NotRun;
 			Outcome multOutcome = Outcome.NotRun;
-			IEnumerator lwrEnu = (m_value as Array).GetEnumerator();
+			IEnumerator cmpEnu = (m_value as Array).GetEnumerator();
 			foreach (object result in (m_result as Array))
 			{
 				// Extra value entries beyond the result count are ignored. If the value array is
 				// shorter than the results, reading Current past the end throws.
-				lwrEnu.MoveNext();
-				object lwrLimit = lwrEnu.Current;
-				tempOutcome = DoEqualityComparison(result, lwrLimit);
-				multOutcome = multOutcome.Accumulate(tempOutcome);
+				cmpEnu.MoveNext();
+				object cmpVal = cmpEnu.Current;
+				currentOutcome = DoEqualityComparison(result, cmpVal);
+				multOutcome = multOutcome.Accumulate(currentOutcome);
 			}
 			SetOutcome(multOutcome);
 		}
 
 		protected void EvaluateSingleComparison()
 		{
-			Outcome tempOutcome = Outcome.NotRun;
+			Outcome currentOutcome = Outcome.NotRun;
 			Outcome multOutcome = Outcome.NotRun;
 			foreach (object result in (m_result as Array))
 			{
-				tempOutcome = DoEqualityComparison(result, m_value);
-				multOutcome = multOutcome.Accumulate(tempOutcome);
+				currentOutcome = DoEqualityComparison(result, m_value);
+				multOutcome = multOutcome.Accumulate(currentOutcome);
 			}
 			SetOutcome(multOutcome);
 		}
