@@ -198,17 +198,16 @@ namespace Agilent.TMComponents.Limits
 				return;
 			}
 
-			double b = 0.0;
+			double guardband = 0.0;
 			if (ApplyGuardband)
-				b = m_guardband;
+				guardband = m_guardband;
 
 			// For a minimum limit the guardband raises the Spec; for a maximum limit it lowers it.
 			// For example, with Spec 10 and Guardband 1, a GreaterThan comparison uses 11 and a
 			// LessThan comparison uses 9. A negative guardband loosens the limit instead.
-			double retVal = m_isMin
-								  ? m_spec + b
-								  : m_spec - (b);
-			m_limit = retVal;
+			m_limit = m_isMin
+						  ? m_spec + guardband
+						  : m_spec - guardband;
 		}
 
 		/// <summary>
