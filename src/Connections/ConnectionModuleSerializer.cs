@@ -44,20 +44,20 @@ namespace Agilent.TMComponents.Connections
         /// <returns>node that represents the serialize object or null when nothing was serialized.</returns>
         public override object Serialize(IDesignerSerializationManager manager, object value)
         {
-            ConnectionModule code = value as ConnectionModule;
+            ConnectionModule module = value as ConnectionModule;
             m_moduleNode = CreateElement(manager, "ConnectionObject");
 
             // Ref holds the site name, which GetName reads back as the component name on load.
-            AddAttribute(manager, m_moduleNode, "Ref", code.Site.Name, null);
+            AddAttribute(manager, m_moduleNode, "Ref", module.Site.Name, null);
 
             // Reset after Ref so a module with only its Ref written returns null below.
             NodeUsed = false;
 
-            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(code);
+            PropertyDescriptorCollection props = TypeDescriptor.GetProperties(module);
 
             // The acquisition name goes out as the Name attribute; the true flag differs from the
             // other calls and governs how this one is written.
-            AddAttribute(manager, "Name", code, props["AcquisitionName"], true);
+            AddAttribute(manager, "Name", module, props["AcquisitionName"], true);
 
 
             // serialize all Browsable properties that are assignable.
@@ -71,13 +71,13 @@ namespace Agilent.TMComponents.Connections
                     continue;
                 }
 
-                AddAttribute(manager, prop.Name, code, prop, false);
+                AddAttribute(manager, prop.Name, module, prop, false);
             } 
 
             // Imported modules get no type attribute; their type is taken from elsewhere on load.
-            if (!IsImported(manager, code))
+            if (!IsImported(manager, module))
             {
-                SerializeTypeAttribute(manager, code);
+                SerializeTypeAttribute(manager, module);
             }
 
             if (!NodeUsed)
@@ -267,9 +267,9 @@ namespace Agilent.TMComponents.Connections
             {
                 // With no usable type attribute, the manager is asked for an instance by name
                 // alone; only its type is used.
-                object obj = manager.CreateInstance(null, new object[] { }, name, false);
+                object instance = manager.CreateInstance(null, new object[] { }, name, false);
 
-                if (obj == null)
+                if (instance == null)
                 {
                     manager.ReportError(
                                String.Format(Resources.ConnectionTypeNotDeterminable, name) +
@@ -278,7 +278,7 @@ namespace Agilent.TMComponents.Connections
                     throw exp;
                 }
 
-                t = obj.GetType();
+                t = instance.GetType();
             }
 
             try
