@@ -212,8 +212,7 @@ namespace Agilent.TMComponents.Connections
                 manager.ReportError(
                             String.Format(Resources.MissingNameinConnectionModule) +
                             System.Environment.NewLine);
-                Exception exp = new Exception(String.Format(Resources.MissingNameinConnectionModule));
-                throw exp;
+                throw new Exception(String.Format(Resources.MissingNameinConnectionModule));
             }
             string name = GetName(node);
 
@@ -274,8 +273,7 @@ namespace Agilent.TMComponents.Connections
                     manager.ReportError(
                                String.Format(Resources.ConnectionTypeNotDeterminable, name) +
                                System.Environment.NewLine);
-                    Exception exp = new Exception(String.Format(Resources.ConnectionTypeNotDeterminable, name));
-                    throw exp;
+                    throw new Exception(String.Format(Resources.ConnectionTypeNotDeterminable, name));
                 }
 
                 t = instance.GetType();
