@@ -74,12 +74,12 @@ namespace Agilent.TMComponents.Connections
                 // The base copy may hand back a different path type; the cast then yields null and
                 // null is returned, so the identifier is copied only between MultiPathPath
                 // instances.
-                MultiPathPath mPath = base.CopyTo(path) as MultiPathPath;
-                if (mPath != null)
+                MultiPathPath result = base.CopyTo(path) as MultiPathPath;
+                if (result != null)
                 {
-                    mPath.Identifier = this.Identifier;
+                    result.Identifier = this.Identifier;
                 }
-                return mPath;
+                return result;
             }
         }
 
@@ -151,10 +151,10 @@ namespace Agilent.TMComponents.Connections
             {
                 // Returns null when the result is not an XmlNode, so the caller skips the path
                 // instead of appending a foreign object.
-                object o = SerializeObject(manager, path);
-                if (o != null)
+                object serializedPath = SerializeObject(manager, path);
+                if (serializedPath != null)
                 {
-                    return o as XmlNode;
+                    return serializedPath as XmlNode;
                 }
                 return null;
             }
@@ -180,20 +180,20 @@ namespace Agilent.TMComponents.Connections
             {
                 // The serializer assumes value is a MultiPathBaseConnection; any other type gives
                 // a null here and the Paths loop below throws NullReferenceException.
-                MultiPathBaseConnection mpbc = value as MultiPathBaseConnection;
+                MultiPathBaseConnection module = value as MultiPathBaseConnection;
 
                 // The base call must run first because it creates the module node that GetNode
                 // returns and the path nodes are appended to.
-                base.Serialize(manager, mpbc);
+                base.Serialize(manager, module);
 
                 // Paths are written in collection order, which is the order they are rebuilt in on
                 // load.
-                foreach (MultiPathPath mPath in mpbc.Paths)
+                foreach (MultiPathPath path in module.Paths)
                 {
-                    XmlNode pNode = this.SerializePath(manager, mpbc, mPath);
-                    if (pNode != null)
+                    XmlNode pathNode = this.SerializePath(manager, module, path);
+                    if (pathNode != null)
                     {
-                        this.GetNode().AppendChild(pNode);
+                        this.GetNode().AppendChild(pathNode);
                     }
                 }
                 
@@ -215,35 +215,35 @@ namespace Agilent.TMComponents.Connections
             /// <param name="xml">Type specific serialization object</param>
             protected override void DeserializeConnection(IDesignerSerializationManager manager, ConnectionModule connection, Object xml)
             {
-                // A non-XmlNode payload leaves module null; FindNodes then gets null.
-                XmlNode module = xml as XmlNode;
+                // A non-XmlNode payload leaves moduleNode null; FindNodes then gets null.
+                XmlNode moduleNode = xml as XmlNode;
                 // Base data is applied before the paths so the module and its Paths collection
                 // exist when paths are matched and added.
                 base.DeserializeConnection(manager, connection, xml);
                 try
                 {
                     //Deserialize Paths
-                    foreach (XmlNode pathNode in FindNodes(module, "ConnectionPath"))
+                    foreach (XmlNode pathNode in FindNodes(moduleNode, "ConnectionPath"))
                     {
                         // An existing path with the same name is reused so loading does not
                         // duplicate paths created by the constructor or Initialize.
-                        Path mPath = null;
+                        Path path = null;
                         //Identify if path already exists
                         if (pathNode.Attributes["Name"] != null)
                         {
                             // Spaces are removed from the stored name before lookup, matching the
                             // space-free form Connect uses for identifiers.
-                            mPath = (connection as MultiPathBaseConnection).Paths.FindPath(pathNode.Attributes["Name"].Value.Replace(" ", ""));
+                            path = (connection as MultiPathBaseConnection).Paths.FindPath(pathNode.Attributes["Name"].Value.Replace(" ", ""));
                         }
-                        if (mPath == null)
+                        if (path == null)
                         {
                             // A node with no matching path appends a new path, so unknown names
                             // grow the collection.
-                            mPath = (connection as MultiPathBaseConnection).Paths.Add();
+                            path = (connection as MultiPathBaseConnection).Paths.Add();
                         }
                         // Generic content is applied first, then the subclass hook reads any extra
                         // XML for the same node.
-                        this.DeserializeObjectByContent(manager, mPath, pathNode);
+                        this.DeserializeObjectByContent(manager, path, pathNode);
                         this.DeSerializePath(manager, pathNode, connection as MultiPathBaseConnection);
                     }
                 }
@@ -345,15 +345,15 @@ namespace Agilent.TMComponents.Connections
                 // reference present twice would leave only one slot for it and the fill would
                 // overflow.
                 Path[] removedPaths = new Path[this.Paths.Count - 1];
-                int rIdx = 0;
+                int removedCount = 0;
                 foreach (Path p in this.Paths)
                 {
                     // Reference comparison, so the selected path is excluded even if another path
                     // shares its identifier.
                     if (p != path)
                     {
-                        removedPaths[rIdx] = p;
-                        rIdx++;
+                        removedPaths[removedCount] = p;
+                        removedCount++;
                     }
                 }
                 //Disconnect all other paths
