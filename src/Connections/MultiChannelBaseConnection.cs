@@ -274,24 +274,24 @@ namespace Agilent.TMComponents.Connections
             /// <returns>node that represents the serialize object or null when nothing was serialized.</returns>
             public override object Serialize(IDesignerSerializationManager manager, object value)
             {
-                MultiChannelBaseConnection moduleCode = value as MultiChannelBaseConnection;
+                MultiChannelBaseConnection module = value as MultiChannelBaseConnection;
 
                 // Write all values into the document
-                base.Serialize(manager, moduleCode);
+                base.Serialize(manager, module);
                 
                 // Index counts every path, including skipped ones, so indexes are 1-based
                 // positions in Paths and may have gaps when a path serializes to null.
                 int pathIndex = 0;
-                if (moduleCode != null)
+                if (module != null)
                 {
-                    foreach(MultiChannelPath connectionPath in moduleCode.Paths)
+                    foreach(MultiChannelPath connectionPath in module.Paths)
                     {
                         pathIndex++;                            
-                        XmlNode newModuleNode = this.SerializePath(manager, moduleCode, connectionPath);
-                        if (newModuleNode != null)
+                        XmlNode pathNode = this.SerializePath(manager, module, connectionPath);
+                        if (pathNode != null)
                         {
-                            this.AddAttribute(manager, newModuleNode, "Index", pathIndex.ToString(), null);
-                            this.GetNode().AppendChild(newModuleNode);
+                            this.AddAttribute(manager, pathNode, "Index", pathIndex.ToString(), null);
+                            this.GetNode().AppendChild(pathNode);
                         }
                     }
                 }              
