@@ -41,7 +41,7 @@ namespace Agilent.TMComponents.Connections
             protected override XmlNode SerializePath(IDesignerSerializationManager manager, MultiChannelBaseConnection module, MultiChannelPath path)
             {
                 // The path node is built first; the shared End2 node is added to it below.
-                object o = base.SerializeObject(manager, path);
+                object serializedPath = base.SerializeObject(manager, path);
                 // Imported paths skip the End2 node; for the others the serialized result is
                 // assumed to be an XmlNode that has a PathEnds child, otherwise the cast or the
                 // indexer fails.
@@ -53,11 +53,11 @@ namespace Agilent.TMComponents.Connections
                     // The Name attribute lets DeSerializePath find this node again through
                     // FindNamedNode.
                     base.AddAttribute(manager, pathEndNode, "Name", "End2", null);
-                    (o as XmlNode)["PathEnds"].AppendChild(pathEndNode);
+                    (serializedPath as XmlNode)["PathEnds"].AppendChild(pathEndNode);
                 }
-                if (o != null)
+                if (serializedPath != null)
                 {
-                    return o as XmlNode;
+                    return serializedPath as XmlNode;
                 }
                 return null;
             }
@@ -254,12 +254,12 @@ namespace Agilent.TMComponents.Connections
                 {
                     // A new collection is built on every read, so adding to it does not change the
                     // path.
-                    PathEndCollection p = new PathEndCollection();
-                    p.Add("End1", this.m_End1);
+                    PathEndCollection ends = new PathEndCollection();
+                    ends.Add("End1", this.m_End1);
                     // A path with no module reports a throwaway End2; if the module is not a
                     // MultiChannelConnection the cast gives null and this throws.
-                    p.Add("End2", this.Module == null ? new PathEnd() : (this.Module as MultiChannelConnection).End2); 
-                    return p;
+                    ends.Add("End2", this.Module == null ? new PathEnd() : (this.Module as MultiChannelConnection).End2); 
+                    return ends;
                 }
             }
 
@@ -272,13 +272,13 @@ namespace Agilent.TMComponents.Connections
             {
                 // A destination path of another type gets only the base data, and null is
                 // returned.
-                Path cPath = base.CopyTo(path) as Path;
-                if (cPath != null)
+                Path result = base.CopyTo(path) as Path;
+                if (result != null)
                 {
                     // End1 is cloned, so the source and the copy do not share one End1 object.
-                    cPath.End1 = this.End1.Clone();
+                    result.End1 = this.End1.Clone();
                 }
-                return cPath;
+                return result;
             }
 
             /// <summary>
@@ -321,11 +321,11 @@ namespace Agilent.TMComponents.Connections
             protected override global::Agilent.TMDeveloper.ComponentModel.Connections.Path InternalAdd()
             {
                 // Paths made by Add start with an empty name, identifier and End1.
-                Path p = new Path();
+                Path path = new Path();
                 // AddToModel attaches the path to the owning module, which Ends needs to reach
                 // End2.
-                this.AddToModel(p);
-                return p;
+                this.AddToModel(path);
+                return path;
             }
 
             /// <summary>
