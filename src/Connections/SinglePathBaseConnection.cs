@@ -65,9 +65,9 @@ namespace Agilent.TMComponents.Connections
         {
             // The single path is wrapped in a one-element array so callers can treat single and
             // multi-path modules alike; if Path was never set, the element is null.
-            SimplePath[] p = new SimplePath[1];
-            p[0] = Path;
-            return p;
+            SimplePath[] paths = new SimplePath[1];
+            paths[0] = Path;
+            return paths;
         }
 
         /// <summary>
