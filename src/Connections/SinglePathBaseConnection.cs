@@ -101,7 +101,7 @@ namespace Agilent.TMComponents.Connections
             TransitionTo(TmComponentState.Connecting);
             // The state transition happens before OnConnect so the module is in Connecting even
             // when the connect command comes before the measurement has started.
-            OnConnect((Path)Path);
+            OnConnect(Path);
         }
 
         /// <summary>
