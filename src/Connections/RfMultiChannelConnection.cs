@@ -127,10 +127,8 @@ namespace Agilent.TMComponents.Connections
 
 			// The result depends on UnderlyingUncertaintyModel, which defaults to EqualProbability
 			// in InitializeProperties. Changing that default changes every reported uncertainty.
-			Estimate returnVal = ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
+			return ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
 					CalInfo, frequency, UnderlyingUncertaintyModel);
-
-			return returnVal;
         }
 
         double IRfMultiChannelConnection.GetReturnLoss(IRfConnectionPortType port, double frequency)
@@ -181,10 +179,8 @@ namespace Agilent.TMComponents.Connections
 
 			}
 
-			Estimate returnVal  = ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
+			return ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
 					CalInfo, frequency, UnderlyingUncertaintyModel);
-
-			return returnVal;
         }
 
         double IRfMultiChannelConnection.GetReturnLoss(int index, IRfConnectionPortType port, double frequency)
