@@ -236,10 +236,8 @@ namespace Agilent.TMComponents.Connections
 						string.Format(Resources.NoAssetInComponent, this.Site.Name));
 			}
 
-			Estimate returnVal = ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
+			return ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
 					CalInfo, frequency, UnderlyingUncertaintyModel);
-
-			return returnVal;
         }
 
         double IRfMultiPathConnection.GetReturnLoss(IRfConnectionPortType port, double frequency)
@@ -289,10 +287,8 @@ namespace Agilent.TMComponents.Connections
 
 			}
 
-			Estimate returnVal  = ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
+			return ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
 					CalInfo, frequency, UnderlyingUncertaintyModel);
-
-			return returnVal;
         }
 
         double IRfMultiPathConnection.GetReturnLoss(Enum channelName, IRfConnectionPortType port, double frequency)
@@ -341,10 +337,8 @@ namespace Agilent.TMComponents.Connections
 
 			// The result depends on UnderlyingUncertaintyModel, which defaults to
 			// EqualProbability.
-			Estimate returnVal = ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
+			return ConnectionMeasurementUncertaintyMath.CalculateRfConnectionInsertionLoss(
 					CalInfo, frequency, UnderlyingUncertaintyModel);
-
-			return returnVal;
         }
 
         double IRfMultiPathConnection.GetReturnLoss(string channelName, IRfConnectionPortType port, double frequency)
