@@ -33,9 +33,9 @@ namespace Agilent.TMComponents.Connections
 		{
 			public override object Deserialize(IDesignerSerializationManager manager, object xml)
 			{
-				RfTerminalMultiPathConnection mmConnection = (RfTerminalMultiPathConnection) manager.CreateInstance(typeof(RfTerminalMultiPathConnection), new object[]{}, GetName(xml as XmlNode), true);
-				this.DeserializeConnection(manager, mmConnection, xml);
-				return mmConnection;
+				RfTerminalMultiPathConnection connection = (RfTerminalMultiPathConnection) manager.CreateInstance(typeof(RfTerminalMultiPathConnection), new object[]{}, GetName(xml as XmlNode), true);
+				this.DeserializeConnection(manager, connection, xml);
+				return connection;
 			}
 		}
 		#endregion
