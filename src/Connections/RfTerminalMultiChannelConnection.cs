@@ -294,27 +294,27 @@ namespace Agilent.TMComponents.Connections
 			MultiChannelBaseConnection.MultiChannelPath path)
 			{
 				XmlNode pathNode = null;
-				object obj = base.SerializeObject(manager, path);
-				if (obj != null)
-					pathNode = obj as XmlNode;
+				object serialized = base.SerializeObject(manager, path);
+				if (serialized != null)
+					pathNode = serialized as XmlNode;
 
 				System.ComponentModel.PropertyDescriptorCollection props = System.ComponentModel.TypeDescriptor.GetProperties(module);
 				// Appending happens only when the base serializer produced an XML node and
 				// TerminatorAsset qualifies for serialization.
 				if (pathNode != null && base.CheckToSerialize(manager, module, props["TerminatorAsset"], true))
 				{
-					string valToSer =  (pathNode.Attributes["Asset"] != null) ?
+					string assetValue =  (pathNode.Attributes["Asset"] != null) ?
 						pathNode.Attributes["Asset"].Value + "," 
 						+ (module as RfTerminalMultiChannelConnection).TerminatorAsset 
 						: (module as RfTerminalMultiChannelConnection).TerminatorAsset ;
 					
 					if(pathNode.Attributes["Asset"] != null)
 					{
-						pathNode.Attributes["Asset"].Value = valToSer;
+						pathNode.Attributes["Asset"].Value = assetValue;
 					}
 					else
 					{
-						base.AddAttribute(manager, pathNode, "Asset", valToSer, string.Empty);
+						base.AddAttribute(manager, pathNode, "Asset", assetValue, string.Empty);
 					}
 				}
 				return pathNode;
