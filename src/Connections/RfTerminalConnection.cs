@@ -129,9 +129,9 @@ namespace Agilent.TMComponents.Connections
 			IRfConnectionAsset[] rfConnAssets = GetRfAssetDescriptors();
 			// Null when no terminator asset is set; the null is handed on to the return-loss
 			// calculation as it is.
-			IRfTerminationAsset rfTermAssets = GetRfTerminationAssetDescriptor();
+			IRfTerminationAsset rfTermAsset = GetRfTerminationAssetDescriptor();
 
-			return ConnectionMeasurementUncertaintyMath.CalculateRfTerminatorReturnLoss(rfTermAssets,
+			return ConnectionMeasurementUncertaintyMath.CalculateRfTerminatorReturnLoss(rfTermAsset,
 				rfConnAssets, frequency, avgPower, peakPower);
 		}
 

@@ -178,7 +178,7 @@ namespace Agilent.TMComponents.Connections
 
 			// The channel index of the connected path is looked up, then the same per-index
 			// helpers as the indexed overload are used.
-			IRfTerminationAsset rfTermAssets = GetRfTerminationAssetDescriptor(Paths.GetChannel(ConnectedPath));
+			IRfTerminationAsset rfTermAsset = GetRfTerminationAssetDescriptor(Paths.GetChannel(ConnectedPath));
 			IRfConnectionAsset[] rfConnAssets = GetRfAssetDescriptors(Paths.GetChannel(ConnectedPath));
 			// The helpers return an empty array, never null, so this check does not trigger for a
 			// path with no assets.
@@ -187,7 +187,7 @@ namespace Agilent.TMComponents.Connections
 				throw new RequiredAssetDataNotPresentException(string.Format(Resources.NoAssetInComponent, Site.Name));
 			}
 
-			return ConnectionMeasurementUncertaintyMath.CalculateRfTerminatorReturnLoss(rfTermAssets,
+			return ConnectionMeasurementUncertaintyMath.CalculateRfTerminatorReturnLoss(rfTermAsset,
 				rfConnAssets, frequency, avgPower, peakPower);
 		}
 
@@ -204,14 +204,14 @@ namespace Agilent.TMComponents.Connections
 
 			// The index is checked for range even though the terminator name is the same for every
 			// channel.
-			IRfTerminationAsset rfTermAssets = GetRfTerminationAssetDescriptor(index);
+			IRfTerminationAsset rfTermAsset = GetRfTerminationAssetDescriptor(index);
 			IRfConnectionAsset[] rfConnAssets = GetRfAssetDescriptors(index);
 			if(rfConnAssets == null)
 			{
 				throw new RequiredAssetDataNotPresentException(string.Format(Resources.NoAssetInComponent, Site.Name));
 			}
 
-			return ConnectionMeasurementUncertaintyMath.CalculateRfTerminatorReturnLoss(rfTermAssets,
+			return ConnectionMeasurementUncertaintyMath.CalculateRfTerminatorReturnLoss(rfTermAsset,
 				rfConnAssets, frequency, avgPower, peakPower);
 		}
 
