@@ -116,20 +116,20 @@ namespace Agilent.TMComponents.Limits
             // from 1.
             if (m_result is Array)
             {
-                IEnumerator limitEum = null;
+                IEnumerator limitEnumerator = null;
                 // An array limit is read in step with the result array, while a scalar limit is
                 // repeated on every row.
                 if (m_limit is Array)
                 {
-                    limitEum = (m_limit as Array).GetEnumerator();
+                    limitEnumerator = (m_limit as Array).GetEnumerator();
                 }
-                IEnumerator nominalValueEum = null;
+                IEnumerator nominalValueEnumerator = null;
                 // The nominal value follows the same rule as the limit: an array is read in step
                 // with the results, and a scalar is repeated on every row. It is only reported, so
                 // a row past the end of a shorter array reports none.
                 if (m_nominalValue is Array)
                 {
-                    nominalValueEum = (m_nominalValue as Array).GetEnumerator();
+                    nominalValueEnumerator = (m_nominalValue as Array).GetEnumerator();
                 }
 
                 // Variable to mark the index count in the array row
@@ -147,20 +147,20 @@ namespace Agilent.TMComponents.Limits
                     ResultsService.Open(this, i.ToString(), "Row");
 
 
-                    if (limitEum != null)
+                    if (limitEnumerator != null)
                     {
                         // The return value of MoveNext is not checked, so this relies on the array
                         // limit holding at least as many elements as the result array.
-                        limitEum.MoveNext();
-                        limit = limitEum.Current;
+                        limitEnumerator.MoveNext();
+                        limit = limitEnumerator.Current;
                     }
                     else
                     {
                         limit = m_limit;
                     }
-                    if (nominalValueEum != null)
+                    if (nominalValueEnumerator != null)
                     {
-                        nominalValue = nominalValueEum.MoveNext() ? nominalValueEum.Current : null;
+                        nominalValue = nominalValueEnumerator.MoveNext() ? nominalValueEnumerator.Current : null;
                     }
                     else
                     {
@@ -253,14 +253,14 @@ namespace Agilent.TMComponents.Limits
         {
             // The outcome starts at NotRun, so an empty result array leaves the outcome at NotRun.
             Outcome outcome = Outcome.NotRun;
-            IEnumerator limitEum = (m_limit as Array).GetEnumerator();
+            IEnumerator limitEnumerator = (m_limit as Array).GetEnumerator();
             foreach (object testValueObj in (m_result as Array))
             {
                 // move to next factor
-                limitEum.MoveNext();
+                limitEnumerator.MoveNext();
 
                 // get the compare factor
-                object limit = limitEum.Current;
+                object limit = limitEnumerator.Current;
 
                 // do the test
                 Outcome currentOutcome = DoSingleSidedComparison(m_singleSidedComparison,
