@@ -102,7 +102,7 @@ namespace Agilent.TMComponents.Connections
         /// </summary>
         [RuntimeBrowsable(true)]
         [PublishAction(PublishActions.Enable)]
-        [AutoImplemented(default(PropertyImplementationStyle))]
+        [AutoImplemented(PropertyImplementationStyle.Default)]
         [PropertyState(PropertyState.Hidden)]
         [Description("The uncertainty model used in calculations for this Rf connection")]
         public virtual UnderlyingUncertaintyModelTypes UnderlyingUncertaintyModel
